@@ -1,0 +1,8 @@
+using System.Workflow.ComponentModel.Serialization;
+using System.Workflow.ComponentModel;
+using System.Workflow.ComponentModel.Design;
+using Fensanix.Foundation.Wwf.Activities;
+
+namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
+{
+}

@@ -1,0 +1,66 @@
+using System.ComponentModel;
+using System.Collections;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+
+using System.Workflow.ComponentModel.Compiler;
+using System.Workflow.ComponentModel.Design;
+
+using Fensanix.Foundation.Drawing;
+using Fensanix.Foundation.Drawing.Resources;
+using Fensanix.Foundation.Wwf.Activities;
+
+namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
+{
+    public class ShowScreenActivityDesigner : BaseActivityDesigner
+    {
+        protected override void PreFilterProperties( IDictionary properties )
+        {
+            base.PreFilterProperties( properties );
+
+            ShowScreenActivity activity = Activity as ShowScreenActivity;
+
+            // Adds the activity's dynamic parameter properties to the designer's property grid
+            // after the base list is built.
+            activity.GetPropertyDescriptors( properties );
+        }
+
+        protected override void OnActivityChanged( ActivityChangedEventArgs e )
+        {
+            base.OnActivityChanged( e );
+
+            // Forces the property grid to rebuild, so dynamic properties follow changes to the
+            // screen type or method.
+            TypeDescriptor.Refresh( e.Activity );
+        }
+
+        public override Image Image
+        {
+            get
+            {
+                // Always shows the same icon; the setter only stores a value that this getter
+                // never returns.
+                Image result = ImagePool.Monitor2;
+
+                return result;
+            }
+            protected set
+            {
+                base.Image = value;
+            }
+        }
+
+        protected override GraphicsPath GetBodyPath( System.Drawing.Rectangle borders )
+        {
+            return ShapeProvider.Display( borders );
+        }
+
+        protected override ColorSet ColorSet
+        {
+            get
+            {
+                return ColorSetProvider.Green;
+            }
+        }
+    }
+}
