@@ -4,7 +4,6 @@ namespace Fensanix.Foundation.Wwf.Activities
     using System.ComponentModel;
     using System.ComponentModel.Design;
     using System.Workflow.ComponentModel;
-    using Fensanix.Foundation.Wwf.Activities.Design;
 
     [Designer(typeof(CaseActivityDesigner), typeof(IDesigner))]
     public class CaseActivity : BaseActivity

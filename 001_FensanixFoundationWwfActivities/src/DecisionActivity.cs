@@ -3,7 +3,6 @@ using System.ComponentModel.Design;
 
 using System.Workflow.ComponentModel;
 using System.Workflow.ComponentModel.Design;
-using System.Workflow.ComponentModel.Serialization;
 
 namespace Fensanix.Foundation.Wwf.Activities
 {

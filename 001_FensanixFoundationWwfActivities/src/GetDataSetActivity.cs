@@ -13,13 +13,11 @@ using System;
 using System.Collections;
 using System.Workflow.ComponentModel;
 using System.Workflow.ComponentModel.Compiler;
-using System.Workflow.ComponentModel.Serialization;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Reflection;
 using System.Collections.Generic;
 using Fensanix.Foundation.Diagnostics;
-using Fensanix.Foundation.Collections;
 using System.ComponentModel;
 
 namespace Fensanix.Foundation.Wwf.Activities

@@ -3,7 +3,6 @@ using System.Reflection;
 using System.Workflow.Activities;
 using System.Workflow.ComponentModel;
 using System.Workflow.Runtime;
-using System.Workflow.Runtime.Hosting;
 
 using Fensanix.Foundation.Diagnostics;
 using Fensanix.Foundation.Reflection;

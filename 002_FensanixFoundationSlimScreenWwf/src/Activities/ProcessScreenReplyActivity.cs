@@ -1,4 +1,3 @@
-using System.Workflow.ComponentModel.Serialization;
 using System.Workflow.ComponentModel;
 using System.Workflow.ComponentModel.Design;
 using Fensanix.Foundation.Wwf.Activities;

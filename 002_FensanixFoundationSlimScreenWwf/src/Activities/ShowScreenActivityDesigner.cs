@@ -7,7 +7,6 @@ using System.Drawing.Design;
 using System.Workflow.ComponentModel;
 using System.Workflow.ComponentModel.Compiler;
 using System.Workflow.ComponentModel.Design;
-using System.Workflow.ComponentModel.Serialization;
 using System.Workflow.Runtime;
 using Fensanix.Foundation.Metadata;
 using Fensanix.Foundation.Reflection;

@@ -1,8 +1,6 @@
 using System;
 using System.Workflow.Activities;
 using Fensanix.Foundation.Messages;
-using Fensanix.Foundation.Messages.Requests;
-using Fensanix.Foundation.Messages.Responses;
 
 namespace Fensanix.Foundation.Wwf.LocalServices
 {

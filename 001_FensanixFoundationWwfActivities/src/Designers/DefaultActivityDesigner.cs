@@ -1,0 +1,9 @@
+namespace Fensanix.Foundation.Wwf.Activities.Designers
+{
+	/// <summary>
+	/// Designer for DefaultActivity.
+	/// </summary>
+	public class DefaultActivityDesigner : BaseActivityDesigner
+	{
+	}
+}

@@ -1,0 +1,9 @@
+namespace Fensanix.Foundation.Wwf.Activities.Designers
+{
+	/// <summary>
+	/// Designer for FinishActivity.
+	/// </summary>
+	public class FinishActivityDesigner : BaseActivityDesigner
+	{
+	}
+}
