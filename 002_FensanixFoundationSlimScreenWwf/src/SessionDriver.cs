@@ -5,7 +5,6 @@ using System.Globalization;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using Fensanix.Foundation.Diagnostics;
-using Fensanix.Foundation.Wwf.Services;
 using Fensanix.Foundation.Messages;
 
 namespace Fensanix.Foundation.SlimScreen.Wwf
@@ -222,7 +221,7 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
 
 			// The exception is wrapped in the standard args, so handlers see it as an object in
 			// ExceptionObject.
-			UnhandledExceptionEventArgs e = new UnhandledExceptionEventArgs(exception);
+			UnhandledExceptionEventArgs e = new UnhandledExceptionEventArgs(exception, false);
 			m_unhandledException(this, e);
 
 			s_log.Debug("OnUnhandledException -- Done");

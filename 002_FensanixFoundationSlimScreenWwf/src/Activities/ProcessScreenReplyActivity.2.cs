@@ -25,7 +25,7 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
 	/// Represents a Switch case for messages that walk a screen's reply interface.
 	/// </summary>
     [Designer(typeof(ProcessScreenReplyActivityDesigner), typeof(IDesigner))]
-    public class ProcessScreenReplyActivity : CaseActivity, IDynamicPropertyTypeProvider
+    public partial class ProcessScreenReplyActivity : CaseActivity, IDynamicPropertyTypeProvider
     {
         #region ILog
 

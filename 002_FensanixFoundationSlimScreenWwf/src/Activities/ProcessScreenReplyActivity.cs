@@ -4,4 +4,7 @@ using Fensanix.Foundation.Wwf.Activities;
 
 namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
 {
+	public partial class ProcessScreenReplyActivity
+	{
+	}
 }

@@ -12,28 +12,8 @@ using Fensanix.Foundation.Wwf.Activities;
 
 namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
 {
-    public class ShowScreenActivityDesigner : BaseActivityDesigner
+    public partial class ShowScreenActivityDesigner : BaseActivityDesigner
     {
-        protected override void PreFilterProperties( IDictionary properties )
-        {
-            base.PreFilterProperties( properties );
-
-            ShowScreenActivity activity = Activity as ShowScreenActivity;
-
-            // Adds the activity's dynamic parameter properties to the designer's property grid
-            // after the base list is built.
-            activity.GetPropertyDescriptors( properties );
-        }
-
-        protected override void OnActivityChanged( ActivityChangedEventArgs e )
-        {
-            base.OnActivityChanged( e );
-
-            // Forces the property grid to rebuild, so dynamic properties follow changes to the
-            // screen type or method.
-            TypeDescriptor.Refresh( e.Activity );
-        }
-
         public override Image Image
         {
             get

@@ -8,16 +8,13 @@ using System.Workflow.ComponentModel;
 using System.Workflow.ComponentModel.Compiler;
 using System.Workflow.ComponentModel.Design;
 using System.Workflow.Runtime;
-using Fensanix.Foundation.Metadata;
 using Fensanix.Foundation.Reflection;
 using Fensanix.Foundation.Wwf.Activities;
-using Fensanix.Foundation.Wwf.Designer;
-using Fensanix.Foundation.Workflows;
 
 namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
 {
 	///<summary/>
-	public class ShowScreenActivityDesigner : CollectionActivityDesigner
+	public partial class ShowScreenActivityDesigner
 	{
 		protected override void PreFilterProperties(IDictionary properties)
 		{

@@ -3,7 +3,6 @@ using System.Collections.ObjectModel;
 using System.Globalization;
 using Fensanix.Foundation.Messages;
 using Fensanix.Foundation.Wwf;
-using Fensanix.Foundation.Wwf.Services;
 
 namespace Fensanix.Foundation.SlimScreen.Wwf.LocalServices
 {
