@@ -292,6 +292,11 @@ namespace System.Workflow.Activities
         }
     }
 
+    /// <summary>A workflow that runs its activities one after the other.</summary>
+    public class SequentialWorkflowActivity : CompositeActivity
+    {
+    }
+
     /// <summary>Waits for an event of InterfaceType, then raises Invoked with its arguments.</summary>
     public class HandleExternalEventActivity : Activity
     {
