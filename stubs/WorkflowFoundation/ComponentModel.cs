@@ -148,7 +148,6 @@ namespace System.Workflow.ComponentModel
         public string Name { get; set; }
         public bool Enabled { get; set; }
         public CompositeActivity Parent { get; internal set; }
-        public ActivityExecutionStatus ExecutionStatus { get; internal set; }
 
         internal override Activity BindingContext
         {

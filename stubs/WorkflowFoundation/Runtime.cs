@@ -193,8 +193,7 @@ namespace System.Workflow.Runtime
             lock (m_events)
                 if (m_aborted)
                     throw new AbortedException();
-            activity.ExecutionStatus = ActivityExecutionStatus.Executing;
-            activity.ExecutionStatus = activity.Execute(new ActivityExecutionContext(this, activity));
+            activity.Execute(new ActivityExecutionContext(this, activity));
         }
 
         internal void EnqueueEvent(Type interfaceType, string eventName, ExternalDataEventArgs args)
