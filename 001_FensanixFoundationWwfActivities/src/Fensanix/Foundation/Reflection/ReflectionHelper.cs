@@ -22,16 +22,21 @@ namespace Fensanix.Foundation.Reflection
 					loaded.Add(a.FullName);
 				}
 
-				foreach (AssemblyName reference in assembly.GetReferencedAssemblies())
-				{
-					if (!loaded.Contains(reference.FullName))
-					{
-						LoadAssembly(reference, true);
-					}
-				}
+				LoadReferences(assembly, loaded);
 			}
 
 			return assembly;
+		}
+
+		private static void LoadReferences(Assembly assembly, HashSet<string> loaded)
+		{
+			foreach (AssemblyName reference in assembly.GetReferencedAssemblies())
+			{
+				if (loaded.Add(reference.FullName))
+				{
+					LoadReferences(Assembly.Load(reference), loaded);
+				}
+			}
 		}
 
 		/// <summary>
