@@ -51,10 +51,9 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Example
 				fruit.Rows.Add(row[0], row[1]);
 			}
 
-			string filter = string.Join(" AND ", whereParameters.Select(w => w.ColumnName + " = '" + (w.Value + "").Replace("'", "''") + "'"));
 			string sort = string.Join(", ", orderByParameters.Select(o => o.ColumnName));
 			DataTable result = fruit.Clone();
-			foreach (DataRow row in fruit.Select(filter, sort).Take((int)count))
+			foreach (DataRow row in fruit.Select("", sort).Where(r => whereParameters.All(w => (w.Value + "").Equals(r[w.ColumnName]))).Take((int)count))
 			{
 				result.ImportRow(row);
 			}

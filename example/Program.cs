@@ -12,7 +12,7 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Example
 	/// <summary>
 	/// Runs one device session on the console: Example DEVICE_TYPE DEVICE_INSTANCE_ID. Each screen
 	/// shown is printed; each line typed is a reply, a method of the screen's reply interface and
-	/// its arguments; an empty line stops the session.
+	/// its arguments; an empty line or the end of input stops the session.
 	/// </summary>
 	public static class Program
 	{
@@ -44,6 +44,8 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Example
 	{
 		private readonly ISessionDriverProvider m_sessionDriverProvider;
 		private readonly ManualResetEvent m_ended = new ManualResetEvent(false);
+		private readonly AutoResetEvent m_screenShown = new AutoResetEvent(false);
+		private int m_endCount;
 		private ISessionDriver m_driver;
 		private Type m_screenType;
 		private int m_exitCode;
@@ -64,14 +66,15 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Example
 		}
 
 		/// <summary>
-		/// Sends each line read as a reply until the session ends or an empty line stops it.
+		/// Once each screen has shown, sends the line read as its reply, until the session ends or an
+		/// empty line or the end of input stops it.
 		/// </summary>
 		public int Run(TextReader input)
 		{
 			Thread reader = new Thread(() =>
 			{
 				string line;
-				while (!string.IsNullOrEmpty(line = input.ReadLine()))
+				while (m_screenShown.WaitOne() && !string.IsNullOrEmpty(line = input.ReadLine()))
 				{
 					m_driver.ProcessScreenReply(ToReply(line.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries)));
 				}
@@ -119,10 +122,20 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Example
 			{
 				Console.WriteLine("  {0} = {1}", parameter.Name, parameter.Value);
 			}
+
+			m_screenShown.Set();
 		}
 
+		/// <summary>
+		/// Ends the session with the first of finished, stopped or failed; any later one is ignored.
+		/// </summary>
 		private void End(string text, int exitCode)
 		{
+			if (Interlocked.Increment(ref m_endCount) > 1)
+			{
+				return;
+			}
+
 			Console.WriteLine(text);
 			m_exitCode = exitCode;
 			m_ended.Set();

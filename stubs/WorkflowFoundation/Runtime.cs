@@ -180,6 +180,11 @@ namespace System.Workflow.Runtime
             {
                 return;
             }
+            catch (ThreadAbortException)
+            {
+                // The process is ending: that is no fault of the workflow.
+                return;
+            }
             catch (Exception ex)
             {
                 WorkflowRuntime.OnTerminated(this, ex is TargetInvocationException ? ex.InnerException : ex);
