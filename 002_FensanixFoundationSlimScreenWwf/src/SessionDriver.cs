@@ -175,7 +175,8 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
 			s_log.Debug("OnNewScreenForDevice -- Start");
 
 			//Raise an event for subscribers
-			if (m_newScreenForDevice == null)
+			EventHandler<NewScreenForDeviceEventArgs> handler = m_newScreenForDevice;
+			if (handler == null)
 			{
 				s_log.Debug("OnNewScreenForDevice -- No subscribers => Nothing to do");
 				return;
@@ -183,7 +184,7 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
 
 			// With no subscribers the screen request is only logged and then dropped.
 			NewScreenForDeviceEventArgs e = new NewScreenForDeviceEventArgs(screenInterfaceType, screenCultureInfo, initializationParameters);
-			m_newScreenForDevice(this, e);
+			handler(this, e);
 
 			s_log.Debug("OnNewScreenForDevice -- Done");
 		}
@@ -195,7 +196,8 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
 		{
 			s_log.Debug("OnFinished -- Start");
 
-			if (m_finished == null)
+			EventHandler<EventArgs> handler = m_finished;
+			if (handler == null)
 			{
 				s_log.Debug("OnFinished -- No subscribers => Nothing to do");
 				return;
@@ -203,7 +205,7 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
 
 			EventArgs e = EventArgs.Empty;
 			// Finished carries no data; subscribers identify the session from the sender.
-			m_finished(this, e);
+			handler(this, e);
 
 			s_log.Debug("OnFinished -- Done");
 		}
@@ -213,7 +215,8 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
 		{
 			s_log.Debug("OnUnhandledException -- Start");
 
-			if (m_unhandledException == null)
+			EventHandler<UnhandledExceptionEventArgs> handler = m_unhandledException;
+			if (handler == null)
 			{
 				s_log.Debug("OnUnhandledException -- No subscribers => Nothing to do");
 				return;
@@ -222,7 +225,7 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
 			// The exception is wrapped in the standard args, so handlers see it as an object in
 			// ExceptionObject.
 			UnhandledExceptionEventArgs e = new UnhandledExceptionEventArgs(exception, false);
-			m_unhandledException(this, e);
+			handler(this, e);
 
 			s_log.Debug("OnUnhandledException -- Done");
 		}

@@ -29,8 +29,8 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
         private IWorkflowTypeProvider        m_workflowTypeProvider;
 
         /// <summary>
-        /// Maps a workflow instance id to the driver of its device session. It is only added to,
-        /// never removed from, in this class, and it has no locking.
+        /// Maps a workflow instance id to the driver of its device session until the workflow
+        /// completes or terminates. Every access locks it, as runtime threads share it.
         /// </summary>
         private Dictionary< Guid, SessionDriver > m_drivers = new Dictionary< Guid, SessionDriver >( );
 
@@ -107,7 +107,10 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
             SessionDriver driver = new SessionDriver( this, workflowId, deviceType, deviceInstanceId );
 
             // Key is the new instance id, which is unique, so Add cannot collide here.
-            m_drivers.Add( workflowId, driver );
+            lock ( m_drivers )
+            {
+                m_drivers.Add( workflowId, driver );
+            }
 
             s_log.Debug( "GetDriver -- Done, about to return driver instance" );
 
@@ -266,6 +269,11 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
                 return;
             }
             
+            lock ( m_drivers )
+            {
+                m_drivers.Remove( workflowId );
+            }
+
             FensanixException ex = new FensanixException( FensanixErrors.UnhandledExceptionInWorkflow( s_log ), e.Exception );
 
             sessionDriver.ProcessUnhandledException( ex );
@@ -293,6 +301,11 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
                 return;
             }
 
+            lock ( m_drivers )
+            {
+                m_drivers.Remove( workflowId );
+            }
+
             sessionDriver.FinishSession( );
 
             s_log.Debug( "m_workflowRuntime_WorkflowCompleted -- Done" );
@@ -306,9 +319,12 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
         {
             SessionDriver result = null;
 
-            if ( m_drivers.TryGetValue( workflowId, out result ) )
+            lock ( m_drivers )
             {
-                return result;
+                if ( m_drivers.TryGetValue( workflowId, out result ) )
+                {
+                    return result;
+                }
             }
 
             return null;

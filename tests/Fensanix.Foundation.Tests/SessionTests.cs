@@ -1,5 +1,6 @@
 using System;
 using Fensanix.Foundation.Messages;
+using Fensanix.Foundation.SlimScreen.Wwf;
 using Fensanix.Foundation.SlimScreen.Wwf.Example;
 using Xunit;
 
@@ -44,6 +45,7 @@ namespace Fensanix.Foundation.Tests
 
 				Assert.Equal("IFruitScreen en-GB: Colour=red; Fruit=apple, cherry, strawberry", TestSession.Describe(session.NextScreen()));
 				Assert.Equal("finished", session.Next());
+				Assert.Null(((SessionDriverManager)session.Provider).GetSessionDeviceType(session.WorkflowId));
 			}
 		}
 
@@ -56,6 +58,7 @@ namespace Fensanix.Foundation.Tests
 				session.Driver.ProcessScreenReply(new Message("Buy"));
 
 				Assert.Equal("Unexpected reply 'Buy'.", session.NextFailure().Message);
+				Assert.Null(((SessionDriverManager)session.Provider).GetSessionDeviceType(session.WorkflowId));
 			}
 		}
 

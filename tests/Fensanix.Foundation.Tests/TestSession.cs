@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Concurrent;
 using System.Linq;
+using System.Workflow.Runtime;
 using Fensanix.Foundation.Messages;
 using Fensanix.Foundation.SlimScreen;
 using Fensanix.Foundation.SlimScreen.Wwf;
@@ -57,7 +58,11 @@ namespace Fensanix.Foundation.Tests
 			m_service = new WwfSlimScreenService(workflowTypeProvider, typeof(RecordingSessionManager));
 			m_service.Start();
 			Driver = Provider.GetDriver("console", "7");
-			Driver.NewScreenForDevice += (sender, e) => m_events.Add(e);
+			Driver.NewScreenForDevice += (sender, e) =>
+			{
+				WorkflowId = WorkflowEnvironment.WorkflowInstanceId;
+				m_events.Add(e);
+			};
 			Driver.Finished += (sender, e) => m_events.Add("finished");
 			Driver.UnhandledException += (sender, e) => m_events.Add(e.ExceptionObject);
 			Driver.Start();
@@ -73,6 +78,9 @@ namespace Fensanix.Foundation.Tests
 		}
 
 		public ISessionDriver Driver { get; private set; }
+
+		/// <summary>The id of the workflow instance that showed the last screen.</summary>
+		public Guid WorkflowId { get; private set; }
 
 		public object Next()
 		{
