@@ -203,9 +203,8 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
 				return;
 			}
 
-			EventArgs e = EventArgs.Empty;
 			// Finished carries no data; subscribers identify the session from the sender.
-			handler(this, e);
+			handler(this, EventArgs.Empty);
 
 			s_log.Debug("OnFinished -- Done");
 		}

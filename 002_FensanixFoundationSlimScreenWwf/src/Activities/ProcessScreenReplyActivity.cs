@@ -25,7 +25,7 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
 	/// Represents a Switch case for messages that walk a screen's reply interface.
 	/// </summary>
     [Designer(typeof(ProcessScreenReplyActivityDesigner), typeof(IDesigner))]
-    public partial class ProcessScreenReplyActivity : CaseActivity, IDynamicPropertyTypeProvider
+    public class ProcessScreenReplyActivity : CaseActivity, IDynamicPropertyTypeProvider
     {
         #region ILog
 
@@ -344,11 +344,9 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
                 
                 Validate.IsNotNull( binding, "binding" );
 
-                binding.Value = parameter.Value;
+                binding.Value = value;
 
-                object objectToLog = value == null ? "<null>" : value;
-
-                s_log.DebugFormat( "Prepare -- Set dynamic property: {0} = {1}", parameter.Name, objectToLog );
+                s_log.DebugFormat( "Prepare -- Set dynamic property: {0} = {1}", parameter.Name, value ?? "<null>" );
 			}
 		}
 		

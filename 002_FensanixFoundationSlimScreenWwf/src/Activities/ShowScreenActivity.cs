@@ -271,8 +271,7 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
 			}
 
 			//Look for initialization parameter "attributes" (denoted by ScreenInitializationAttribute)
-			Collection<PropertyInfo> initializationParameterPropertyInfos;
-			initializationParameterPropertyInfos = Fensanix.Foundation.Reflection.ReflectionHelper.GetPropertiesWithAttribute(screenType, typeof(ScreenInitializationAttribute));
+			Collection<PropertyInfo> initializationParameterPropertyInfos = Fensanix.Foundation.Reflection.ReflectionHelper.GetPropertiesWithAttribute(screenType, typeof(ScreenInitializationAttribute));
 			if (initializationParameterPropertyInfos.Count == 0)
 			{
 				s_log.DebugFormat("GetPropertyDescriptors -- Found no initialization properties for type {0} -- Done", screenType.FullName);

@@ -20,9 +20,7 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
             {
                 // Always shows the same icon; the setter only stores a value that this getter
                 // never returns.
-                Image result = ImagePool.Monitor2;
-
-                return result;
+                return ImagePool.Monitor2;
             }
             protected set
             {
