@@ -260,7 +260,7 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
 
             Guid workflowId = e.WorkflowInstance.InstanceId;
 
-			SessionDriver sessionDriver = FindSessionDriver( workflowId );
+			SessionDriver sessionDriver = TakeSessionDriver( workflowId );
 			
 			if ( sessionDriver == null )
 			{
@@ -269,11 +269,6 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
                 return;
             }
             
-            lock ( m_drivers )
-            {
-                m_drivers.Remove( workflowId );
-            }
-
             FensanixException ex = new FensanixException( FensanixErrors.UnhandledExceptionInWorkflow( s_log ), e.Exception );
 
             sessionDriver.ProcessUnhandledException( ex );
@@ -292,18 +287,13 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
 
             Guid workflowId = e.WorkflowInstance.InstanceId;
 
-			SessionDriver sessionDriver = FindSessionDriver( workflowId );
+			SessionDriver sessionDriver = TakeSessionDriver( workflowId );
 			
 			if ( sessionDriver == null )
 			{
                 s_log.WarnFormat( "m_workflowRuntime_WorkflowCompleted -- No driver found for workflow instance {0}", workflowId );
                 
                 return;
-            }
-
-            lock ( m_drivers )
-            {
-                m_drivers.Remove( workflowId );
             }
 
             sessionDriver.FinishSession( );
@@ -328,6 +318,25 @@ namespace Fensanix.Foundation.SlimScreen.Wwf
             }
 
             return null;
+        }
+
+        /// <summary>
+        /// Removes the driver of a workflow that has ended from the map and returns it, or null
+        /// when the map does not hold one.
+        /// </summary>
+        private SessionDriver TakeSessionDriver( Guid workflowId )
+        {
+            SessionDriver result;
+
+            lock ( m_drivers )
+            {
+                if ( m_drivers.TryGetValue( workflowId, out result ) )
+                {
+                    m_drivers.Remove( workflowId );
+                }
+            }
+
+            return result;
         }
 
         #endregion
