@@ -202,8 +202,7 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
 
 			//Prepare input parameters
 			List<Parameter> inputParameters = new List<Parameter>();
-			WorkflowParameterBindingCollection b = ParameterBindings;
-			foreach (WorkflowParameterBinding pb in b)
+			foreach (WorkflowParameterBinding pb in ParameterBindings)
 			{
 				object value = null;
 				// A bound value is read through the binding at run time; otherwise the literal
@@ -243,10 +242,9 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
 			if (service == null)
 				throw new FensanixException(Fensanix.Foundation.Wwf.FensanixErrors.ExpectedServiceNotAvailable(s_log, typeof(ISlimScreenWwfService)));
 
-			// A null culture is passed on unchanged.
-			System.Globalization.CultureInfo screenCultureInfo = ScreenCultureInfo;
 			s_log.Debug("Execute -- About to call ISlimScreenWwfService.ShowScreen");
-			service.ShowScreen(screenType, screenCultureInfo, inputParameters.AsReadOnly());
+			// A null culture is passed on unchanged.
+			service.ShowScreen(screenType, ScreenCultureInfo, inputParameters.AsReadOnly());
 			s_log.Debug("Execute -- Done -- ISlimScreenWwfService.ShowScreen called");
 
 			// The activity completes as soon as the show request is handed off; it does not wait
