@@ -222,26 +222,26 @@ namespace Fensanix.Foundation.Wwf.Activities
 
             // Each name is added with IDictionary.Add, so two declarations with the same name, or
             // a name already present in the dictionary passed in, make Add throw.
-            foreach (DynamicPropertyDeclaration bindingDefinition in m_dynamicQueryParameterDeclarations)
+            foreach (DynamicPropertyDeclaration declaration in m_dynamicQueryParameterDeclarations)
             {
                 // Undefined and any other unmapped value give null, so that declaration gets no
                 // descriptor and is skipped.
-                Type type = ConvertType(bindingDefinition.Type);
+                Type type = ConvertType(declaration.Type);
 
                 if (null == type)
                 {
-                    s_log.DebugFormat("GetPropertyDescriptors -- Parameter '{0}' has an unrecognised type: '{1}' -- Skipping", bindingDefinition.Name, bindingDefinition.Type);
+                    s_log.DebugFormat("GetPropertyDescriptors -- Parameter '{0}' has an unrecognised type: '{1}' -- Skipping", declaration.Name, declaration.Type);
                     continue;
                 }
                  
                 // create a new dynamic property descriptor 
                 DynamicWorkflowPropertyDescriptor dynamicPropertyDescriptor = new DynamicWorkflowPropertyDescriptor(this.GetType(),
-                    bindingDefinition.Name, type);
+                    declaration.Name, type);
 
                 // add it to the collection
-                properties.Add(bindingDefinition.Name, dynamicPropertyDescriptor);
+                properties.Add(declaration.Name, dynamicPropertyDescriptor);
 
-                s_log.DebugFormat("GetPropertyDescriptors -- Added dynamic property '{0}' of type '{1}'", bindingDefinition.Name, type.FullName);
+                s_log.DebugFormat("GetPropertyDescriptors -- Added dynamic property '{0}' of type '{1}'", declaration.Name, type.FullName);
             }
 
             s_log.Debug("GetPropertyDescriptors -- Done");

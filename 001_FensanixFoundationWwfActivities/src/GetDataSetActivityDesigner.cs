@@ -14,10 +14,10 @@ namespace Fensanix.Foundation.Wwf.Activities
         {
             base.PreFilterProperties(properties);
 
-            GetDataSetActivity bindingActivity = Activity as GetDataSetActivity;
+            GetDataSetActivity getDataSetActivity = Activity as GetDataSetActivity;
 
             // get the dynamic properties
-            bindingActivity.GetPropertyDescriptors(properties);
+            getDataSetActivity.GetPropertyDescriptors(properties);
         }
     }
 }

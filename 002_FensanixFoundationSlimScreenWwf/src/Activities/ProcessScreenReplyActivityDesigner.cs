@@ -15,9 +15,9 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
 			base.PreFilterProperties(properties);
 			// The cast yields null if the designer is attached to some other activity type, and
 			// the next call would then throw.
-			ProcessScreenReplyActivity a = Activity as ProcessScreenReplyActivity;
+			ProcessScreenReplyActivity processScreenReplyActivity = Activity as ProcessScreenReplyActivity;
 			// Adds the activity's dynamic properties to the ones the base has already filtered.
-			a.GetPropertyDescriptors(properties);
+			processScreenReplyActivity.GetPropertyDescriptors(properties);
 		}
 
 		protected override void OnActivityChanged(System.Workflow.ComponentModel.Design.ActivityChangedEventArgs e)

@@ -149,9 +149,9 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
 			if (properties.ContainsKey(propertyName))
 			{
 				// Entries of any other descriptor kind fall through to null as well.
-				DynamicWorkflowPropertyDescriptor d = properties[propertyName] as DynamicWorkflowPropertyDescriptor;
-				if (d != null)
-					return d.PropertyType;
+				DynamicWorkflowPropertyDescriptor descriptor = properties[propertyName] as DynamicWorkflowPropertyDescriptor;
+				if (descriptor != null)
+					return descriptor.PropertyType;
 			}
 
 			return null;
@@ -166,16 +166,16 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
 			s_log.Debug("InitializeProperties -- Start");
 			// Bindings already present are kept with their values; only names new to the screen
 			// type get an empty binding, so calling this again adds no duplicates.
-			WorkflowParameterBindingCollection b = ParameterBindings;
+			WorkflowParameterBindingCollection bindings = ParameterBindings;
 			Dictionary<string, object> properties = new Dictionary<string, object>();
 			// Bindings whose names no longer match a screen property are not removed here.
 			GetPropertyDescriptors(properties);
 			foreach (KeyValuePair<string, object> kv in properties)
 			{
-				if (!b.Contains(kv.Key))
+				if (!bindings.Contains(kv.Key))
 				{
 					s_log.DebugFormat("InitializeProperties -- Added property '{0}'", kv.Key);
-					b.Add(new WorkflowParameterBinding(kv.Key));
+					bindings.Add(new WorkflowParameterBinding(kv.Key));
 				}
 				else
 				{
@@ -220,16 +220,16 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
 
 				// Passing null as the service provider works because the lookup uses only the
 				// activity's own screen type.
-				Type t = GetPropertyType(null, pb.ParameterName);
+				Type parameterType = GetPropertyType(null, pb.ParameterName);
 				// A binding with no matching screen property is logged and left out of the
 				// parameters sent to the screen rather than failing the activity.
-				if (t == null)
+				if (parameterType == null)
 				{    /* Fensanix.Foundation.Messages.Parameter does not have a setter for type, so... */
 					s_log.WarnFormat("Execute -- Failed to determine type of dynamic property '{0}'", pb.ParameterName);
 				}
 				else
 				{
-					Parameter parameter = new Parameter(pb.ParameterName, t);
+					Parameter parameter = new Parameter(pb.ParameterName, parameterType);
 					parameter.Value = value;
 					inputParameters.Add(parameter);
 				}
@@ -279,10 +279,10 @@ namespace Fensanix.Foundation.SlimScreen.Wwf.Activities
 			//Generate property descriptors
 			foreach (PropertyInfo propertyInfo in initializationParameterPropertyInfos)
 			{
-				DynamicWorkflowPropertyDescriptor d = new DynamicWorkflowPropertyDescriptor(GetType(), propertyInfo.Name, propertyInfo.PropertyType);
+				DynamicWorkflowPropertyDescriptor descriptor = new DynamicWorkflowPropertyDescriptor(GetType(), propertyInfo.Name, propertyInfo.PropertyType);
 				// Dictionary Add throws on a duplicate name, so the properties found on the screen
 				// type must have unique names.
-				properties.Add(propertyInfo.Name, d);
+				properties.Add(propertyInfo.Name, descriptor);
 				s_log.DebugFormat("GetPropertyDescriptors -- Added dynamic property '{0}', type is '{1}'", propertyInfo.Name, propertyInfo.PropertyType.FullName);
 			}
 		}
